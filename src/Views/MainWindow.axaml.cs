@@ -31,14 +31,16 @@ public partial class MainWindow : Window
         _captureTimer.Tick += (_, _) => CaptureScreenshot();
     }
 
-    private async void Projects_Click(object? sender, RoutedEventArgs e)
+    // The popups close when clicked outside, so they are owned but not modal: a click on the main
+    // screen reaches it and closes the popup.
+    private void Projects_Click(object? sender, RoutedEventArgs e)
     {
-        await new ManageProjectsWindow(_viewModel).ShowDialog(this);
+        new ManageProjectsWindow(_viewModel).Show(this);
     }
 
-    private async void AddTask_Click(object? sender, RoutedEventArgs e)
+    private void AddTask_Click(object? sender, RoutedEventArgs e)
     {
-        await new ManageTaskWindow(_viewModel).ShowDialog(this);
+        new ManageTaskWindow(_viewModel).Show(this);
     }
 
     private void Start_Click(object? sender, RoutedEventArgs e)
