@@ -10,10 +10,10 @@ public static class ScreenCapture
 {
     public static byte[] CapturePng(TopLevel window)
     {
-        var size = new Avalonia.PixelSize(
-            Math.Max(1, (int)window.ClientSize.Width), Math.Max(1, (int)window.ClientSize.Height));
         // Lays out first, so the capture shows the window as it now stands, not its last frame.
         window.UpdateLayout();
+        var size = new Avalonia.PixelSize(
+            Math.Max(1, (int)window.ClientSize.Width), Math.Max(1, (int)window.ClientSize.Height));
         using var bitmap = new RenderTargetBitmap(size);
         bitmap.Render(window);
         using var png = new MemoryStream();
