@@ -22,13 +22,10 @@ public static class AgentLog
                 File.AppendAllText(LogPath, $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} {message}{Environment.NewLine}");
             }
         }
-        catch (IOException)
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
         {
             // Callers log from their own catch blocks; a log that cannot be written must not turn
             // a handled failure into a crash.
-        }
-        catch (UnauthorizedAccessException)
-        {
         }
     }
 }

@@ -170,10 +170,8 @@ public partial class MainWindowViewModel : ObservableObject
         thumbnail.Save(thumbnailPng, PngBitmapEncoderOptions.Default);
 
         var screenshot = new RecentScreenshot(Guid.NewGuid(), DateTime.UtcNow, thumbnailPng.ToArray());
-        if (RecentScreenshotItem.TryCreate(screenshot) is not { } item)
-        {
-            return;
-        }
+        // TryCreate never returns null: an undecodable thumbnail only leaves the item without a preview.
+        var item = RecentScreenshotItem.TryCreate(screenshot)!;
         _screenshotImages[screenshot.Id] = png;
         RecentScreenshots.Insert(0, item);
         while (RecentScreenshots.Count > MaxRecentScreenshots)
