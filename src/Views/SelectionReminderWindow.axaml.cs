@@ -46,7 +46,7 @@ public partial class SelectionReminderWindow : Window
             return;
         }
 
-        PixelRect wa = screen.WorkingArea;
+        PixelRect workingArea = screen.WorkingArea;
         double scaling = screen.Scaling;
         // WorkingArea is in physical pixels, so DIP sizes are scaled: 380 wide at 1.5 scaling is
         // 570 pixels, and the 16 margin becomes 24.
@@ -62,8 +62,8 @@ public partial class SelectionReminderWindow : Window
         int marginY = (int)(16 * scaling);
 
         Position = new PixelPoint(
-            wa.Right - width - marginX,
-            wa.Bottom - height - marginY);
+            workingArea.Right - width - marginX,
+            workingArea.Bottom - height - marginY);
     }
 
     private void ChooseNow_Click(object? sender, RoutedEventArgs e)
